@@ -1,0 +1,85 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+
+public class DebugWindow : Singleton<DebugWindow> {
+    public static bool muteki = false;
+    public static bool alwaysAttack = false;
+
+
+    public GameObject panel;
+    public Toggle mutekiToggle;
+    public Toggle alwaysAttackToggle;
+    public Toggle alwaysAdsToggle;
+    public Text speedText;
+
+
+    bool showing = false;
+    // Use this for initialization
+    void Start() {
+        // Starts slid off screen with the panel inactive.
+        Show(false);
+        panel.SetActive(false);
+    }
+
+    // Update is called once per frame
+    void Update() {
+        // Runs every frame while this object is active, even while slid off screen.
+        speedText.text = string.Format("Speed: {0}", Singleton<GameManager>.Instance.speedBias);
+    }
+
+    public void Show(bool flag) {
+        showing = flag;
+
+        RectTransform rt = GetComponent<RectTransform>();
+        // 0 is on screen. -480 parks it below.
+        rt.anchoredPosition = new Vector2(0f, flag ? 0 : -480);
+    }
+
+    public void OnShow() {
+        AudioManager.PlayDecide();
+        Show(!showing);
+    }
+
+    public void OnMuteki(Toggle toggle) {
+
+    }
+    public void OnAlwaysAttack(Toggle toggle) {
+    
+    }
+
+    public void Add1Min() {
+       
+    }
+
+    public void PopRareEnemey() {
+       
+    }
+
+    public void PopDarkEnemey() {
+       
+    }
+
+
+    public void OnPlayAD() {
+
+    }
+
+    /// <summary>
+    /// Adds 1000 of each crystal and saves at once, so the grant persists.
+    /// </summary>
+    public void OnGetCrystals() {
+        Singleton<UserData>.Instance.crystalCount1 += 1000;
+        Singleton<UserData>.Instance.crystalCount2 += 1000;
+
+        Singleton<UserData>.Instance.Save();
+    }
+
+    public void OnClearSavedata() {
+        
+    }
+
+    public void OnHide() {
+    }
+
+}
