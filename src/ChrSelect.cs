@@ -7,6 +7,8 @@ using UnityEngine.Events;
 using UnityEngine.Analytics;
 using DG.Tweening;
 using Holoville.HOTween;
+using Tweener = DG.Tweening.Tweener;
+using LoopType = DG.Tweening.LoopType;
 
 /// <summary>
 /// Character select. The index in skinItems equals the costume id.
