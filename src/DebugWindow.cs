@@ -42,27 +42,27 @@ public class DebugWindow : Singleton<DebugWindow> {
     }
 
     public void OnMuteki(Toggle toggle) {
-
+        muteki = toggle.isOn;
     }
     public void OnAlwaysAttack(Toggle toggle) {
-    
+        alwaysAttack = toggle.isOn;
     }
 
     public void Add1Min() {
-       
+        Singleton<GameManager>.Instance.AddTime(60);
     }
 
     public void PopRareEnemey() {
-       
+        Singleton<GameManager>.Instance.spawner.SpawnOneEnemy(Enemies.RARE);
     }
 
     public void PopDarkEnemey() {
-       
+        Singleton<GameManager>.Instance.spawner.SpawnOneEnemy(Enemies.DARK);
     }
 
 
     public void OnPlayAD() {
-
+        Singleton<AdsManager>.Instance.ShowAd();
     }
 
     /// <summary>
@@ -76,10 +76,11 @@ public class DebugWindow : Singleton<DebugWindow> {
     }
 
     public void OnClearSavedata() {
-        
+        Singleton<UserData>.Instance.Clear();
     }
 
     public void OnHide() {
+        Show(false);
     }
 
 }

@@ -267,7 +267,8 @@ public class PlayerController : Actor
 		this.spriteRenderer.sprite = this.expressions [2];
 		
 		int level = attackLevel;
-		attackLevel = 0;
+		if(!DebugWindow.alwaysAttack)
+			attackLevel = 0;
 
 		Singleton<GameManager>.Instance.ConsumeItem (Items.ATTACK);
 		// Coroutine is started by name, so the level number picks the AttackLevel1 or AttackLevel2
@@ -519,7 +520,7 @@ public class PlayerController : Actor
 				//アイテムを消費してバリアを使用するので
 				StartCoroutine(OnDamage(() => Singleton<GameManager> .Instance.ConsumeItem(Items.BARRIER)));
 			}
-			else
+			else if(!DebugWindow.muteki)
 			{
 				Kill ();
 			}

@@ -1,4 +1,6 @@
+using System;
 using System.IO;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -19,7 +21,8 @@ static class Play
 		PlayerPrefs.path = Prefs;
 		UnityEngine.Random.InitState(7);
 		Application.systemLanguage = SystemLanguage.English;
-		DebugWindow.muteki = DebugWindow.alwaysAttack = false;
+		// A new run of the program: the game's statics as they start.
+		BootLoader.initialized = DebugWindow.muteki = DebugWindow.alwaysAttack = false;
 		Program.Start(scene);
 	}
 
@@ -30,8 +33,41 @@ static class Play
 
 	public static GameManager GM { get { return Singleton<GameManager>.Instance; } }
 	public static UserData Save { get { return Singleton<UserData>.Instance; } }
-	public static bool Shown(string name) { return Program.Find(name) != null; }
+	public static bool Shown(string path) { return Engine.Objects.Any(o => o.activeInHierarchy && ("/" + Program.PathOf(o.transform)).EndsWith("/" + path)); }
 	public static string Text(string path) { return Program.Find(path).GetComponent<Text>().text; }
+
+	public static Vector3 PlayerAt { get { return GM.player.transform.position; } }
+
+	/// <summary>An enemy from the spawner, put where the test wants it.</summary>
+	public static EnemyController Enemy(Enemies type, Vector3 at)
+	{
+		GM.spawner.SpawnOneEnemy(type);
+		var enemy = GM.spawner.GetEnemyList().Last();
+		enemy.transform.position = at;
+		return enemy;
+	}
+
+	/// <summary>An item dropped on the player, as an enemy drops one.</summary>
+	public static void Pick(Items type)
+	{
+		GM.SpawnItem(type, PlayerAt);
+		Do("wait 0.1");
+	}
+
+	public static int ItemsOf(Items type)
+	{
+		return GM.spawner.GetItemList().Count(i => i.GetComponent<GameItem>().type == type);
+	}
+
+	public static string Output(Action act)
+	{
+		var was = Console.Out;
+		var output = new StringWriter();
+		Console.SetOut(output);
+		try { act(); }
+		finally { Console.SetOut(was); }
+		return output.ToString();
+	}
 
 	/// <summary>The Boot scene, until the title shows.</summary>
 	public static void Title(bool keepSave = false)
