@@ -83,7 +83,7 @@ public static class Program
 	/// <summary>The active object of that name, or whose path ends with the given "a/b" path.</summary>
 	public static GameObject Find(string name)
 	{
-		var go = Engine.Objects.FirstOrDefault(o => o.activeInHierarchy && (o.name == name || PathOf(o.transform).EndsWith("/" + name)));
+		var go = Engine.Objects.FirstOrDefault(o => o.activeInHierarchy && ("/" + PathOf(o.transform)).EndsWith("/" + name));
 		if (go == null) throw new ArgumentException("no active object " + name);
 		return go;
 	}

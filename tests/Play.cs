@@ -33,7 +33,11 @@ static class Play
 
 	public static GameManager GM { get { return Singleton<GameManager>.Instance; } }
 	public static UserData Save { get { return Singleton<UserData>.Instance; } }
-	public static bool Shown(string path) { return Engine.Objects.Any(o => o.activeInHierarchy && ("/" + Program.PathOf(o.transform)).EndsWith("/" + path)); }
+	public static bool Shown(string path)
+	{
+		try { return Program.Find(path) != null; }
+		catch (ArgumentException) { return false; }
+	}
 	public static string Text(string path) { return Program.Find(path).GetComponent<Text>().text; }
 
 	public static Vector3 PlayerAt { get { return GM.player.transform.position; } }
