@@ -15,12 +15,12 @@ static class Play
 {
 	public static string Prefs { get { return Path.Combine(Path.GetTempPath(), "tests-prefs.json"); } }
 
-	public static void Start(string scene = "Boot", bool keepSave = false)
+	public static void Start(string scene = "Boot", bool keepSave = false, SystemLanguage language = SystemLanguage.English)
 	{
 		if (!keepSave) File.Delete(Prefs);
 		PlayerPrefs.path = Prefs;
 		UnityEngine.Random.InitState(7);
-		Application.systemLanguage = SystemLanguage.English;
+		Application.systemLanguage = language;
 		// A new run of the program: the game's statics as they start.
 		BootLoader.initialized = DebugWindow.muteki = DebugWindow.alwaysAttack = false;
 		Program.Start(scene);
