@@ -13,11 +13,11 @@ using Xunit;
 /// </summary>
 static class Play
 {
-	public static string Prefs { get { return Path.Combine(Path.GetTempPath(), "tests-prefs.json"); } }
+	public static string Prefs { get; private set; }
 
 	public static void Start(string scene = "Boot", bool keepSave = false, SystemLanguage language = SystemLanguage.English)
 	{
-		if (!keepSave) File.Delete(Prefs);
+		if (!keepSave) Prefs = Path.Combine(Path.GetTempPath(), "prefs-" + Guid.NewGuid() + ".json");
 		PlayerPrefs.path = Prefs;
 		UnityEngine.Random.InitState(7);
 		Application.systemLanguage = language;

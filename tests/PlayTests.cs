@@ -58,7 +58,10 @@ public class PlayTests
 		var far = Play.Enemy(Enemies.TRIANGLE, new Vector3(8, 5, 0));
 		Play.GM.player.SetAttack();
 		var timer = Play.GM.timer;
-		var text = Play.Output(() => Play.Do("tap", "wait 1"));
+		Play.Do("tap", "wait 0.2");
+		Assert.NotEqual(new Vector3(0, 0, -10), Camera.main.transform.position);
+		Play.Do("wait 0.8");
+		Assert.Equal(new Vector3(0, 0, -10), Camera.main.transform.position);
 		Assert.Equal(0, Play.GM.player.attackLevel);
 		Assert.False(near.gameObject.activeSelf);
 		Assert.True(far.gameObject.activeSelf);
@@ -154,5 +157,33 @@ public class PlayTests
 		Play.Do("wait 0.1");
 		Assert.Equal(GameState.OVER, Play.GM.state);
 		Assert.True(Play.GM.player.isDead);
+	}
+
+	[Fact]
+	public void ASingleKillIsNoCombo()
+	{
+		Play.Game();
+		Play.Enemy(Enemies.TRIANGLE, new Vector3(1, 0, 0));
+		Play.GM.player.SetAttack();
+		var timer = Play.GM.timer;
+		Play.Do("tap", "wait 1");
+		Assert.Equal(timer + 1 + 1, Play.GM.timer, 1);
+		Assert.Equal(0, Play.GM.lastCombo);
+	}
+
+	[Fact]
+	public void BackgroundPictosFallAndAreReused()
+	{
+		Play.Game();
+		DebugWindow.muteki = true;
+		Play.Do("wait 3");
+		var pictos = Program.Find("Pictos").transform;
+		var first = pictos.GetChild(0);
+		var y = first.localPosition.y;
+		Play.Do("wait 1");
+		Assert.True(first.localPosition.y < y);
+		Play.Do("wait 26");
+		// Fifteen have fallen in 30 seconds, each for at most 14 of them.
+		Assert.InRange(pictos.childCount, 5, 8);
 	}
 }
