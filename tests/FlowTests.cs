@@ -51,18 +51,12 @@ public class FlowTests
 		Assert.NotEmpty(Play.GM.spawner.GetEnemyList());
 	}
 
-	static void Die()
-	{
-		Play.Enemy(Enemies.TRIANGLE, Play.PlayerAt);
-		Play.Do("wait 0.5");
-	}
-
 	[Fact]
 	public void PayingToContinueRevivesThePlayerWithABarrier()
 	{
 		Play.Game();
 		Play.Save.crystalCount1 = 30;
-		Die();
+		Play.Die();
 		Assert.Equal(GameState.OVER, Play.GM.state);
 		Assert.Equal("\nContinue?", Play.Text("ModalDialog/Root/Panel/Message"));
 		Assert.Equal("25", Play.Text("ItemBox/c1/Text"));
@@ -80,7 +74,7 @@ public class FlowTests
 	public void TooFewCrystalsToContinueShowsTheMessageThenTheResults()
 	{
 		Play.Game();
-		Die();
+		Play.Die();
 		Play.Do("press OK", "wait 0.5");
 		Assert.Equal("Not enough crystals.", Play.Text("ModalDialog/Root/Panel/Message"));
 		Assert.False(Play.Shown("ModalDialog/Root/Panel/Cancel"));
@@ -97,7 +91,7 @@ public class FlowTests
 		{
 			Play.Game();
 			Play.GM.continueCount = count;
-			Die();
+			Play.Die();
 			if (count == costs.Length)
 			{
 				Assert.False(Play.Shown("ModalDialog/Root"));
@@ -116,7 +110,7 @@ public class FlowTests
 		Play.Pick(Items.CRYSTAL);
 		Play.Pick(Items.CRYSTAL);
 		Play.Do("wait 2.8");
-		Die();
+		Play.Die();
 		Play.Do("press Cancel", "wait 0.5");
 		Assert.Equal("00h 00m 03sec", Play.Text("Result/Timer/D_Text_Timer"));
 		Assert.Equal("00h 00m 03sec", Play.Text("Result/BestTime/D_Text_Timer"));
@@ -133,7 +127,7 @@ public class FlowTests
 
 		// A shorter game keeps the best time, and shows no double button without crystals.
 		Play.Do("press Play", "tap", "wait 1");
-		Die();
+		Play.Die();
 		Play.Do("press Cancel", "wait 0.5");
 		Assert.Equal("00h 00m 03sec", Play.Text("Result/BestTime/D_Text_Timer"));
 		Assert.Equal(3, Play.Save.highScore);
@@ -164,7 +158,7 @@ public class FlowTests
 		Assert.True(Play.Shown("TitlePanel/Play"));
 
 		Play.Do("press Play", "tap", "wait 1");
-		Die();
+		Play.Die();
 		Play.Do("press Cancel", "wait 0.5", "press Retry");
 		Assert.Equal(GameState.READY, Play.GM.state);
 		Assert.Equal(0, Play.GM.timer);

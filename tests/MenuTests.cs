@@ -103,8 +103,8 @@ public class MenuTests
 		DebugWindow.muteki = true;
 		Play.Do("wait 6");
 		DebugWindow.muteki = false;
-		Play.Enemy(Enemies.TRIANGLE, Play.PlayerAt);
-		Play.Do("wait 0.5", "press Cancel", "wait 1.5", "press TapArea", "wait 0.1");
+		Play.Die();
+		Play.Do("press Cancel", "wait 1.5", "press TapArea", "wait 0.1");
 		for (int id = 1; id < 5; id++) Play.Save.UnlockCostume(id);
 		Play.Do("press Rank");
 		var shown = Play.Output(() => Play.Do("press Leaderboard", "press Achievements"));
@@ -146,8 +146,7 @@ public class MenuTests
 		Assert.Equal(new[] { Enemies.RARE, Enemies.DARK }, Play.GM.spawner.GetEnemyList().Skip(enemies).Select(e => e.type));
 
 		Play.Do("press Muteki");
-		Play.Enemy(Enemies.TRIANGLE, Play.PlayerAt);
-		Play.Do("wait 0.5");
+		Play.Die();
 		Assert.Equal(GameState.OVER, Play.GM.state);
 	}
 

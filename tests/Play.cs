@@ -51,6 +51,19 @@ static class Play
 		return enemy;
 	}
 
+	/// <summary>An enemy put on the player, half a second ago.</summary>
+	public static void Die()
+	{
+		Enemy(Enemies.TRIANGLE, PlayerAt);
+		Do("wait 0.5");
+	}
+
+	/// <summary>Whether some text, active or not, reads so (a bonus label, say).</summary>
+	public static bool AnyText(string text)
+	{
+		return Engine.Objects.Any(o => o.GetComponent<Text>() != null && o.GetComponent<Text>().text == text);
+	}
+
 	/// <summary>An item dropped on the player, as an enemy drops one.</summary>
 	public static void Pick(Items type)
 	{

@@ -67,12 +67,12 @@ public class PlayTests
 		Assert.True(far.gameObject.activeSelf);
 		// 1 and 10 seconds for the kills, 2 for the combo of two.
 		Assert.Equal(timer + 1 + 1 + 10 + 2, Play.GM.timer, 1);
-		Assert.Contains(Engine.Objects, o => o.GetComponent<UnityEngine.UI.Text>() != null && o.GetComponent<UnityEngine.UI.Text>().text == "+10 sec");
-		Assert.Contains(Engine.Objects, o => o.GetComponent<UnityEngine.UI.Text>() != null && o.GetComponent<UnityEngine.UI.Text>().text == "Combo +2 sec");
+		Assert.True(Play.AnyText("+10 sec"));
+		Assert.True(Play.AnyText("Combo +2 sec"));
 		// The rare enemy always drops a crystal of the second kind where it died.
 		Assert.Equal(1, Play.ItemsOf(Items.CRYSTAL2));
 		Play.Do("wait 1.5");
-		Assert.DoesNotContain(Engine.Objects, o => o.GetComponent<UnityEngine.UI.Text>() != null && o.GetComponent<UnityEngine.UI.Text>().text == "+10 sec");
+		Assert.False(Play.AnyText("+10 sec"));
 	}
 
 	[Fact]
