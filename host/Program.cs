@@ -16,7 +16,8 @@ public static class Program
 		Start(args.Length > 0 ? args[0] : "Boot");
 		string line;
 		while ((line = Console.ReadLine()) != null)
-			Run(line);
+			try { Run(line); }
+			catch (ArgumentException e) { Console.WriteLine(e.Message); }
 		// Unity writes the prefs when the application quits.
 		PlayerPrefs.Save();
 	}
@@ -62,7 +63,7 @@ public static class Program
 				Swipe(Find(words[1]), Num(words[2]));
 				break;
 			case "slide":
-				Find(words[1]).GetComponent<Slider>().value = Num(words[2]);
+				Find(words[1], o => o.GetComponent<Slider>() != null).GetComponent<Slider>().value = Num(words[2]);
 				break;
 			case "away":
 				Engine.SendAll("OnApplicationPause", true);
@@ -80,10 +81,10 @@ public static class Program
 
 	public static string PathOf(Transform t) { return t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name; }
 
-	/// <summary>The active object of that name, or whose path ends with the given "a/b" path.</summary>
-	public static GameObject Find(string name)
+	/// <summary>The active object of that name, or whose path ends with the given "a/b" path (and that passes only, if given).</summary>
+	public static GameObject Find(string name, Func<GameObject, bool> only = null)
 	{
-		var go = Engine.Objects.FirstOrDefault(o => o.activeInHierarchy && ("/" + PathOf(o.transform)).EndsWith("/" + name));
+		var go = Engine.Objects.FirstOrDefault(o => o.activeInHierarchy && (only == null || only(o)) && ("/" + PathOf(o.transform)).EndsWith("/" + name));
 		if (go == null) throw new ArgumentException("no active object " + name);
 		return go;
 	}

@@ -177,7 +177,7 @@ namespace UnityEngine
 	{
 		static System.Random rng = new System.Random();
 
-		/// <summary>The host's and the tests' seed, so that a run can be repeated.</summary>
+		/// <summary>The tests' seed, so that a run can be repeated; the host never sets one.</summary>
 		public static void InitState(int seed) { rng = new System.Random(seed); }
 		public static int Range(int min, int max) { return max <= min ? min : rng.Next(min, max); }
 		public static float Range(float min, float max) { return min + (float)rng.NextDouble() * (max - min); }
