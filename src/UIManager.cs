@@ -179,6 +179,11 @@ public class UIManager : Singleton<UIManager>, IGameObserver {
 
     private void HighlightTimer()
     {
+        // The timer swells for a moment, then settles back to its size.
+        Sequence sq = new Sequence();
+        sq.Append(HOTween.To(timeElapsed.transform, 0.2f, new TweenParms().Prop("localScale", new Vector3(1.3f, 1.3f, 1f))));
+        sq.Append(HOTween.To(timeElapsed.transform, 0.2f, new TweenParms().Prop("localScale", Vector3.one)));
+        sq.Play();
     }
 
     public void SetBackgroundColor(float r, float g, float b)

@@ -60,8 +60,10 @@ public class PlayTests
 		var timer = Play.GM.timer;
 		Play.Do("tap", "wait 0.2");
 		Assert.NotEqual(new Vector3(0, 0, -10), Camera.main.transform.position);
+		Assert.True(Program.Find("GamePanel/Time").transform.localScale.x > 1.1f);
 		Play.Do("wait 0.8");
 		Assert.Equal(new Vector3(0, 0, -10), Camera.main.transform.position);
+		Assert.Equal(Vector3.one, Program.Find("GamePanel/Time").transform.localScale);
 		Assert.Equal(0, Play.GM.player.attackLevel);
 		Assert.False(near.gameObject.activeSelf);
 		Assert.True(far.gameObject.activeSelf);
