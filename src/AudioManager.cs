@@ -147,6 +147,8 @@ public class AudioManager : Singleton<AudioManager>
 			if(source.clip != null)
 				source.Stop();
 		}
+
+		source.transform.parent = freeSources;
 	}
 
 	public static void PlayDecide()

@@ -85,7 +85,7 @@ public class EntitySpawner : MonoBehaviour {
 
 	public void SpawnItem(Items item, Vector3 spawanPos, float delay = 0)
 	{
-		StartCoroutine(SpawnItemCoroutine(item, spawanPos, false));
+		StartCoroutine(SpawnItemCoroutine(item, spawanPos, false, delay));
 	}
 
 	public	void	SpawnOneEnemy(Enemies type)
@@ -172,8 +172,13 @@ public class EntitySpawner : MonoBehaviour {
 		return spawnPos;
 	}
 
-	IEnumerator		SpawnItemCoroutine(Items type, Vector3 spawnPos, bool spawnRandom)
+	IEnumerator		SpawnItemCoroutine(Items type, Vector3 spawnPos, bool spawnRandom, float delay = 0)
 	{
+		if (delay > 0)
+		{
+			yield return new WaitForSec(delay);
+		}
+
 		if (Singleton<GameManager>.Instance.state == GameState.OVER)
 		{
 			yield break;

@@ -409,9 +409,9 @@ public class PlayerController : Actor
 		//プロペラの効果に使用するランダム値
 		int rand = Random.Range(-1, 2);
 		float twist = Random.Range(-1.0f, 1.0f);
-		// Loops until the rocket is within the hit radius; if the target is destroyed first, its
-		// Transform becomes unusable in this loop.
-		while(!TargetIsHit(cachedRocket, cachedTarget))
+		// Loops until the rocket is within the hit radius, or until the target is destroyed or
+		// despawned (killed by another attack, or gone) before that.
+		while(cachedTarget != null && cachedTarget.gameObject.activeInHierarchy && !TargetIsHit(cachedRocket, cachedTarget))
 		{
 			// Skipped when time is stopped, so rockets freeze during pause.
 			if(Time.deltaTime > 0)
@@ -435,6 +435,13 @@ public class PlayerController : Actor
 				cachedRocket.Translate (newDir * 0.1f, Space.Self);
 			}
 			yield return null;
+		}
+
+		// The target went first: the rocket goes with it and damages nothing.
+		if(cachedTarget == null || !cachedTarget.gameObject.activeInHierarchy)
+		{
+			Destroy (rocket);
+			yield break;
 		}
 
 		//命中したら消す

@@ -12,7 +12,7 @@ public class SetParticleRenderLayerScript : MonoBehaviour
 	{
 		SpriteRenderer sr = GetComponent<SpriteRenderer>();
 		
-		GetComponent<ParticleSystem>().GetComponent<Renderer>().sortingLayerID = sr.sortingLayerID;
-		GetComponent<ParticleSystem>().GetComponent<Renderer>().sortingOrder   = sr.sortingOrder;
+		GetComponent<ParticleSystemRenderer>().sortingLayerID = sr.sortingLayerID;
+		GetComponent<ParticleSystemRenderer>().sortingOrder   = sr.sortingOrder;
 	}
 }

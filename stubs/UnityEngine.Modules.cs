@@ -247,6 +247,8 @@ namespace UnityEngine
 		public Color color = Color.white;
 	}
 
+	public class ParticleSystemRenderer : Renderer { }
+
 	public class ParticleSystem : Component
 	{
 		public bool isPlaying { get; private set; }

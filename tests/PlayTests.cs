@@ -98,6 +98,24 @@ public class PlayTests
 	}
 
 	[Fact]
+	public void AMissileWhoseTargetIsKilledFirstGoesAndSparesTheEnemyPooledAgain()
+	{
+		Play.Game();
+		DebugWindow.muteki = true;
+		var target = Play.Enemy(Enemies.TRIANGLE, new Vector3(1.2f, 0, 0));
+		Play.GM.player.SetAttack();
+		Play.GM.player.SetAttack();
+		Play.Do("key Z");
+		Play.GM.player.SetAttack();
+		Play.Do("tap");
+		Assert.False(target.gameObject.activeSelf);
+		Assert.Same(target, Play.Enemy(Enemies.TRIANGLE, new Vector3(20, 0, 0)));
+		Play.Do("wait 1.5");
+		Assert.True(target.gameObject.activeSelf);
+		Assert.Equal(0, Program.Find("Effects").transform.childCount);
+	}
+
+	[Fact]
 	public void ACircleTakesThreeHits()
 	{
 		Play.Game();
@@ -153,6 +171,8 @@ public class PlayTests
 		Play.Do("wait 0.5");
 		Assert.Equal(GameState.RUNNING, Play.GM.state);
 		Assert.False(Program.Find("Player/Barrier").GetComponent<ParticleSystem>().isPlaying);
+		// The barrier's particles are drawn in its sprite's layer and order.
+		Assert.Equal(2, Program.Find("Player/Barrier").GetComponent<ParticleSystemRenderer>().sortingOrder);
 		Play.Do("wait 1");
 		Assert.Equal(barriers + 1, Play.ItemsOf(Items.BARRIER));
 		enemy.transform.position = Play.PlayerAt;
