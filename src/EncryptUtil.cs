@@ -8,7 +8,7 @@ using System.Text;
 /// </summary>
 public static class EncryptUtil
 {
-	public static string Hoge3puk()
+	public static string SaveDataKey()
 	{
 		return "k7Qe2Rz9Wm4Tb1Xc";
 	}

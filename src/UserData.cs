@@ -162,8 +162,8 @@ public class UserData : Singleton<UserData> {
 
     public void Save() {
         string json = JsonUtility.ToJson(this);
-        // Load must decrypt with the same Hoge3puk key.
-        json = EncryptUtil.EncryptString(json, EncryptUtil.Hoge3puk());
+        // Load must decrypt with the same SaveDataKey.
+        json = EncryptUtil.EncryptString(json, EncryptUtil.SaveDataKey());
         PlayerPrefs.SetString("savedata", json);
         Debug.Log("[savedata]\n" + json);
 
@@ -174,7 +174,7 @@ public class UserData : Singleton<UserData> {
         
 
         string json = PlayerPrefs.GetString("savedata", string.Empty);
-        json = EncryptUtil.DecryptString(json, EncryptUtil.Hoge3puk());
+        json = EncryptUtil.DecryptString(json, EncryptUtil.SaveDataKey());
 
         if (json != string.Empty) {
             // Overwrite leaves the Init defaults in place for fields the saved JSON lacks.

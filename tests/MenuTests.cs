@@ -79,7 +79,7 @@ public class MenuTests
 		Play.Save.playerCustomue = 3;
 		Play.Save.lang = "ja";
 		Play.Save.Save();
-		var json = EncryptUtil.DecryptString(PlayerPrefs.GetString("savedata"), EncryptUtil.Hoge3puk());
+		var json = EncryptUtil.DecryptString(PlayerPrefs.GetString("savedata"), EncryptUtil.SaveDataKey());
 		Assert.DoesNotContain("1234", json);
 		Assert.DoesNotContain("789", json);
 		Assert.DoesNotContain("1234", File.ReadAllText(Play.Prefs));
