@@ -204,10 +204,10 @@ public class ChrSelect : TopUIBase {
 
     void setItemLocked(GameObject item, Costume cos) {
         // True while the costume is still locked. It drives the lock icon.
-        bool unlocked = !cos.IsUnlocked();
+        bool locked = !cos.IsUnlocked();
 
         GameObject image_lock = item.transform.FindChild("lock").gameObject;
-        image_lock.SetActive(unlocked);
+        image_lock.SetActive(locked);
         Image image = image_lock.GetComponent<Image>();
         // A previous pulse or the unlock fade may have left the alpha low.
         image.color = Color.white;
@@ -218,7 +218,7 @@ public class ChrSelect : TopUIBase {
         }
 
         // Pulse only locks the player can afford: alpha to 0.1 and back every 0.8 s.
-        if (unlocked
+        if (locked
             && Singleton<UserData>.Instance.crystalCount1 >= cos.crystal1
             && Singleton<UserData>.Instance.crystalCount2 >= cos.crystal2)
         {

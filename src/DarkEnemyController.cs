@@ -125,11 +125,11 @@ public class DarkEnemyController : EnemyController
 	float		timeSinceTarget;
 
 	float		timeToStateChange;
-	bool inOutside(float mergin = 0)
+	bool isOutside(float margin = 0)
 	{
-		if (mergin == 0)
+		if (margin == 0)
 		{
-			mergin = spriteExtent*5;
+			margin = spriteExtent*5;
 		}
 
 		var screenPos = Singleton<UIManager>.Instance.WorldToScreen(transform.position);
@@ -215,7 +215,7 @@ public class DarkEnemyController : EnemyController
 				targetPosition = player.transform.position;
 			}
 			Vector3 dir = targetPosition - transform.position;
-			var outsideFlag = inOutside(0);
+			var outsideFlag = isOutside(0);
 			timeSinceTarget += Time.deltaTime;
 
 			bool changeFlag = false;

@@ -83,9 +83,9 @@ public class EntitySpawner : MonoBehaviour {
 		StartCoroutine(SpawnItemCoroutine(item, Vector3.zero, true));
 	}
 
-	public void SpawnItem(Items item, Vector3 spawanPos, float delay = 0)
+	public void SpawnItem(Items item, Vector3 spawnPos, float delay = 0)
 	{
-		StartCoroutine(SpawnItemCoroutine(item, spawanPos, false, delay));
+		StartCoroutine(SpawnItemCoroutine(item, spawnPos, false, delay));
 	}
 
 	public	void	SpawnOneEnemy(Enemies type)

@@ -16,11 +16,11 @@ public class OptionScreen : TopUIBase {
 
         // Refresh is skipped until UserData is loaded, so the toggles do not show default values.
         if (Singleton<UserData>.Instance.isInitialized) {
-            Referesh();
+            Refresh();
         }
 	}
 
-    void Referesh() {
+    void Refresh() {
         setToggle(music, Singleton<UserData>.Instance.musicEnabled == 1, "Music", "on", "off");
         setToggle(se, Singleton<UserData>.Instance.seEnabled == 1, "Sound", "on", "off");
         // Toggle on means English; any language other than "ja" counts as on.
@@ -54,14 +54,14 @@ public class OptionScreen : TopUIBase {
         AudioManager.PlayDecide();
         Singleton<UserData>.Instance.musicEnabled = (v) ? 1 : 0;
         Singleton<UserData>.Instance.Save();
-        Referesh();
+        Refresh();
     }
 
     void OnChangeSE(bool v) {
         AudioManager.PlayDecide();
         Singleton<UserData>.Instance.seEnabled = (v) ? 1 : 0;
         Singleton<UserData>.Instance.Save();
-        Referesh();
+        Refresh();
     }
 
     void OnChangeLanguage(bool v) {
@@ -71,6 +71,6 @@ public class OptionScreen : TopUIBase {
         // Lets child components that handle OnChangeLang relabel themselves; children without it
         // are skipped.
         gameObject.BroadcastMessage("OnChangeLang", SendMessageOptions.DontRequireReceiver);
-        Referesh();
+        Refresh();
     }
 }

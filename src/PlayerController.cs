@@ -147,7 +147,7 @@ public class PlayerController : Actor
 	/// <param name="id">Identifier.</param>
 	private void setCostume(int id)
 	{
-		Costume test = Singleton<CostumeData> .Instance.GetCostume(id);
+		Costume cos = Singleton<CostumeData> .Instance.GetCostume(id);
 		if (id > 0) 
 		{
 			this.costume.enabled = true;
@@ -164,9 +164,9 @@ public class PlayerController : Actor
 		
 		// Each base costume owns three consecutive expression sprites: baseID 2 uses sprites 6, 7
 		// and 8; index 2 is the attack face.
-		expressions[0] = Singleton<CostumeData>.Instance.chrSprites[test.baseID*3];
-		expressions[1] = Singleton<CostumeData>.Instance.chrSprites[test.baseID*3+1];
-		expressions[2] = Singleton<CostumeData>.Instance.chrSprites[test.baseID*3+2];
+		expressions[0] = Singleton<CostumeData>.Instance.chrSprites[cos.baseID*3];
+		expressions[1] = Singleton<CostumeData>.Instance.chrSprites[cos.baseID*3+1];
+		expressions[2] = Singleton<CostumeData>.Instance.chrSprites[cos.baseID*3+2];
 		spriteRenderer.sprite = expressions[0];
 
 	}
@@ -196,11 +196,11 @@ public class PlayerController : Actor
 		Quaternion currentRotation = Quaternion.Inverse(initialAttitude) * Input.gyro.attitude;
 		
 		//上記を少し加工したベクトル
-		Vector3 tmp = currentRotation * Vector3.forward;
+		Vector3 tilt = currentRotation * Vector3.forward;
 		// Only screen-plane movement is used; depth from the gyro is dropped.
-		tmp.z = 0;
+		tilt.z = 0;
 		//入力の設定
-		this.intermediateValueBuf = Vector3.Lerp(tmp * moveSpeed, intermediateValueBuf, 0.5f);
+		this.intermediateValueBuf = Vector3.Lerp(tilt * moveSpeed, intermediateValueBuf, 0.5f);
 
 		this.input = this.intermediateValueBuf;
 		

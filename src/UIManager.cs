@@ -153,14 +153,14 @@ public class UIManager : Singleton<UIManager>, IGameObserver {
         // local space through the canvas camera.
         GameObject bonusLbl = (GameObject)Instantiate(bonusTime, transform.position, Quaternion.identity);
         bonusLbl.transform.SetParent(popupRoot);
-		Vector2 ViewportPosition = Camera.main.WorldToScreenPoint(pos);
+		Vector2 screenPosition = Camera.main.WorldToScreenPoint(pos);
 		
 		// convert to local pos (centered on 0)
-		Vector2 WorldObject_ScreenPosition;
-		RectTransformUtility.ScreenPointToLocalPointInRectangle(popupRoot.GetComponent<RectTransform>(), ViewportPosition, canvasCamera, out WorldObject_ScreenPosition);
+		Vector2 localPosition;
+		RectTransformUtility.ScreenPointToLocalPointInRectangle(popupRoot.GetComponent<RectTransform>(), screenPosition, canvasCamera, out localPosition);
 		
 		// set label pos
-		bonusLbl.transform.localPosition = WorldObject_ScreenPosition;
+		bonusLbl.transform.localPosition = localPosition;
 		// SetParent keeps world scale, so the label's scale is reset to one under popupRoot.
 		bonusLbl.transform.localScale = Vector3.one;
 
