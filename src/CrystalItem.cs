@@ -34,7 +34,7 @@ public class CrystalItem : GameItem
 	/// </summary>
 	IEnumerator AutoRelease()
 	{
-		yield return new WaitForSec(4.5f + 0);
+		yield return new WaitForSec(4.5f);
 		this.GetComponent<Collider2D>().enabled = false;
 		HOTween.To(this.GetComponent<Renderer>().material, 0.5f, new TweenParms().Prop("color", new Color(0, 0, 0, -1), true));
 		HOTween.To(this.transform, 0.5f, new TweenParms().Prop("localScale", new Vector3(1.5f, 1.5f, 1.0f)).OnComplete(this.DestroyItem));

@@ -430,7 +430,7 @@ public class PlayerController : Actor
 					// follows the squared distance; only used for about 35% of rockets.
 					float coeff = dir.sqrMagnitude / 3;
 					Transform prtc = cachedRocket.GetChild(0);
-					prtc.transform.localPosition = Vector3.zero + new Vector3(Mathf.Sin(coeff) / 2, Mathf.Cos(coeff) / 2, 0);
+					prtc.transform.localPosition = new Vector3(Mathf.Sin(coeff) / 2, Mathf.Cos(coeff) / 2, 0);
 				}
 				cachedRocket.Translate (newDir * 0.1f, Space.Self);
 			}

@@ -35,8 +35,7 @@ public class SocialManager: Singleton<SocialManager> {
         Social.Active.ShowAchievementsUI();
     }
     public void ReportScore(int score) {
-        string id = string.Empty;
-        id = "YOUR_LEADERBOARD_ID";
+        string id = "YOUR_LEADERBOARD_ID";
         // The caller passes whole units, and 75 is reported as 75000. Inputs above 2,147,483
         // overflow int.
         score *= 1000;

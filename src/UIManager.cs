@@ -272,7 +272,6 @@ public class UIManager : Singleton<UIManager>, IGameObserver {
 		yield return new WaitForSec(time);
 		
 		picto.SetActive(false);
-        picto = null;
 	}
 
 	string FormatTime(double timer)
@@ -283,7 +282,7 @@ public class UIManager : Singleton<UIManager>, IGameObserver {
 		var hours = t.Hours.ToString("0#");
 		var minutes = t.Minutes.ToString("0#");
 		var seconds = t.Seconds.ToString("0#");
-		return String.Format ("{0}h {1}m {2}sec", hours.ToString(), minutes.ToString(), seconds.ToString()); 
+		return String.Format ("{0}h {1}m {2}sec", hours, minutes, seconds); 
 	}
 
 
@@ -461,12 +460,9 @@ public class UIManager : Singleton<UIManager>, IGameObserver {
 
         setResultCrystal();
 
-        bool showRewardBtn = false;
-            showRewardBtn = true;
-
         // The double button appears only when a rewarded video is ready and at least one
         // first-kind crystal was earned.
-        if (showRewardBtn && Singleton<AdsManager>.Instance.IsRewardedVideoReady() && Singleton<GameManager>.Instance.obtainedCrystal > 0)
+        if (Singleton<AdsManager>.Instance.IsRewardedVideoReady() && Singleton<GameManager>.Instance.obtainedCrystal > 0)
         {
             resultsPanel.transform.FindChild("Result/DoubleButton").gameObject.SetActive(true);
         }
