@@ -224,7 +224,7 @@ public class EntitySpawner : MonoBehaviour {
 			// another.
 			return true;
 		}
-		if (overlapPos.x >= 983 && overlapPos.x < 1136 && overlapPos.y >= 540)
+		if (overlapPos.x >= 983 && overlapPos.x < Singleton<UIManager>.Instance.referenceWidth && overlapPos.y >= 540)
 		{
 			return true;
 		}

@@ -475,7 +475,7 @@ public class PlayerController : Actor
 	public void SetAttack()
 	{
 		// Attack level never exceeds 2; more attack pickups are ignored.
-		if(attackLevel >= 2)
+		if(attackLevel >= AttackItem.MAX_COUNT)
 			return;
 		
 		// Pre-increment: going from 1 to 2 stops the level 1 ready effect (index 0) before the
